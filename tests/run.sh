@@ -14,7 +14,7 @@ ok compile '[ -z "$out" ] && grep -q Journal j.dll'
 
 forms='using System.Windows.Forms;\r\rpublic class Window { public static Form Make() { return new Form(); } }\r'
 printf "  #Include System.Windows.Forms.dll\r$forms" > w.cs && printf "$forms" > n.cs
-run -f n.cs -o n.dll && without=$out
+run -f n.cs -o n.dll; without=$out
 run -f w.cs -o w.dll
 ok include '[ -z "$out" ] && grep -q Window w.dll && grep -q "^Compiler Error" <<<"$without"'
 

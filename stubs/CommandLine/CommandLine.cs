@@ -34,12 +34,13 @@ namespace CommandLine
         public bool ParseArguments(string[] args, object options)
         {
             Errors.Clear();
-            Dictionary<PropertyInfo, OptionAttribute> left = Options(options);
+            Dictionary<PropertyInfo, OptionAttribute> all = Options(options);
+            var left = new Dictionary<PropertyInfo, OptionAttribute>(all);
             bool help = false;
             for (int i = 0; i < args.Length; i++)
             {
                 PropertyInfo property = null;
-                foreach (var pair in Options(options))
+                foreach (var pair in all)
                     if (args[i] == pair.Value.ShortName || args[i] == pair.Value.LongName)
                         property = pair.Key;
                 if (args[i] == "--help")
