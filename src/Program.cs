@@ -109,11 +109,10 @@ namespace app_CompileJournal
             // Every kept line is trimmed and blank lines are dropped, so the compiler's line
             // numbers count only the kept lines, not lines of the input file.
             cr = cpd.CompileAssemblyFromSource(batch_folder_Info, source);
-            if (cr.Errors.Count > 0)
+            if (cr.Errors.HasErrors)
             {
                 // The errors are kept in a static field so the caller can print them after
-                // catching the exception below. Warnings also count in Errors, so a warning alone
-                // fails the build.
+                // catching the exception below. Warnings alone don't fail the build.
                 LastErrors = cr.Errors;
                 throw new Exception("Compiler Error");
             }

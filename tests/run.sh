@@ -25,6 +25,9 @@ ok resource 'grep -q nx-sign-marker r.dll && grep -q Resources.resources r.dll &
 printf 'public class Broken\n{ int x = ; }\n' > e.cs
 run -f e.cs -o e.dll
 ok error '[ "$(head -1 <<<"$out")" = "Compiler Error" ] && grep -qE "^\[CS[0-9]{4}\] <2:[0-9]+> " <<<"$out"'
+printf 'public class Warn\n{ static void F() { int unused; } }\n' > v.cs
+run -f v.cs -o v.dll
+ok warning '[ -z "$out" ] && grep -q Warn v.dll'
 
 run -f none.cs -o x.dll
 ok missing '[ "$out" = "Source File not found: none.cs" ]'
