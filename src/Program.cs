@@ -74,21 +74,21 @@ namespace app_CompileJournal
         private static void Compile(string Content, string outputfile, bool embded_resource)
         {
             string source = string.Empty;
-            CodeDomProvider cpd = new CSharpCodeProvider();
-            CompilerParameters batch_folder_Info = new CompilerParameters();
-            batch_folder_Info.CompilerOptions = "/target:library /optimize";
-            batch_folder_Info.GenerateExecutable = false;
-            batch_folder_Info.GenerateInMemory = false;
-            batch_folder_Info.IncludeDebugInformation = false;
-            batch_folder_Info.OutputAssembly = outputfile;
-            batch_folder_Info.ReferencedAssemblies.Add("mscorlib.dll");
-            batch_folder_Info.ReferencedAssemblies.Add("System.dll");
-            batch_folder_Info.ReferencedAssemblies.Add("NXOpen.dll");
-            batch_folder_Info.ReferencedAssemblies.Add("NXOpen.UF.dll");
-            batch_folder_Info.ReferencedAssemblies.Add("NXOpen.Utilities.dll");
-            batch_folder_Info.ReferencedAssemblies.Add("NXOpenUI.dll");
+            CodeDomProvider provider = new CSharpCodeProvider();
+            CompilerParameters parameters = new CompilerParameters();
+            parameters.CompilerOptions = "/target:library /optimize";
+            parameters.GenerateExecutable = false;
+            parameters.GenerateInMemory = false;
+            parameters.IncludeDebugInformation = false;
+            parameters.OutputAssembly = outputfile;
+            parameters.ReferencedAssemblies.Add("mscorlib.dll");
+            parameters.ReferencedAssemblies.Add("System.dll");
+            parameters.ReferencedAssemblies.Add("NXOpen.dll");
+            parameters.ReferencedAssemblies.Add("NXOpen.UF.dll");
+            parameters.ReferencedAssemblies.Add("NXOpen.Utilities.dll");
+            parameters.ReferencedAssemblies.Add("NXOpenUI.dll");
             if (embded_resource)
-                batch_folder_Info.EmbeddedResources.Add("Resources.resources");
+                parameters.EmbeddedResources.Add("Resources.resources");
 
             CompilerResults cr;
 
@@ -102,13 +102,13 @@ namespace app_CompileJournal
                 // reference, not source. Substring(9) drops that prefix and keeps the rest as the
                 // reference name. Example: "  #Include Foo.dll" gives "Foo.dll".
                 if (line.Trim().ToLower().StartsWith("#include "))
-                    batch_folder_Info.ReferencedAssemblies.Add(line.Trim().Substring(9));
+                    parameters.ReferencedAssemblies.Add(line.Trim().Substring(9));
                 else if (line.Trim().Length>0)
                     source += line.Trim() + "\r\n";
             }
             // Every kept line is trimmed and blank lines are dropped, so the compiler's line
             // numbers count only the kept lines, not lines of the input file.
-            cr = cpd.CompileAssemblyFromSource(batch_folder_Info, source);
+            cr = provider.CompileAssemblyFromSource(parameters, source);
             if (cr.Errors.HasErrors)
             {
                 // The errors are kept in a static field so the caller can print them after
