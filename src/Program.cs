@@ -71,7 +71,7 @@ namespace app_CompileJournal
                 Console.WriteLine(ex.StackTrace);
             }
         }
-        private static void Compile(string Content, string outputfile, bool embded_resource)
+        private static void Compile(string Content, string outputfile, bool embedResource)
         {
             string source = string.Empty;
             CodeDomProvider provider = new CSharpCodeProvider();
@@ -87,7 +87,7 @@ namespace app_CompileJournal
             parameters.ReferencedAssemblies.Add("NXOpen.UF.dll");
             parameters.ReferencedAssemblies.Add("NXOpen.Utilities.dll");
             parameters.ReferencedAssemblies.Add("NXOpenUI.dll");
-            if (embded_resource)
+            if (embedResource)
                 parameters.EmbeddedResources.Add("Resources.resources");
 
             CompilerResults cr;
