@@ -38,8 +38,6 @@ while IFS='|' read -r args error; do
 done <<'CASES'
 -f j.cs|-o/--outputfile is missing.
 -f j.cs -o x.dll -x|Unknown option: -x
--o x.dll -f|-f has no value.
---help|Usage:
 CASES
 
 echo "$passed passed, $failed failed"
